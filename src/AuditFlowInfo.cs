@@ -199,7 +199,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
             string idList = flow_idlist.Replace("'", "").Replace("|", "','");
             idList = string.Format("'{0}'", idList);
 
-            return dal.DeleteList(idList, del_emp_id);
+            return dal.DeleteList(customerToken, idList, del_emp_id);
         }
         /// <summary>
         /// 根据流程ID获取名称

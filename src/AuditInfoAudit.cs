@@ -99,7 +99,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         /// </summary>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public List<Audit.Model.AuditInfoAudit> DataTableToList(DataTable dt)
+        public List<Model.AuditInfoAudit> DataTableToList(DataTable dt)
 		{
             List<Model.AuditInfoAudit> modelList = new List<Model.AuditInfoAudit>();
 			int rowsCount = dt.Rows.Count;
@@ -132,7 +132,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
                     }
                     if (dt.Rows[n]["bll_typefullname"] != null && dt.Rows[n]["bll_typefullname"].ToString() != "")
                     {
-                        model.BllTypeFullName = this.ToStr(dt.Rows[n]["bll_typefullname"].ToString());
+                        model.BllTypeFullName = dt.Rows[n]["bll_typefullname"].ToString();
                     }
                     if (dt.Rows[n]["bll_assembly"] != null && dt.Rows[n]["bll_assembly"].ToString() != "")
                     {

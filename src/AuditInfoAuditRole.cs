@@ -103,7 +103,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         /// </summary>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public List<Audit.Model.AuditInfoAuditRole> DataTableToList(DataTable dt)
+        public List<Model.AuditInfoAuditRole> DataTableToList(DataTable dt)
 		{
             List<TortaVia.NetTrmp.Audit.Model.AuditInfoAuditRole> modelList = new List<TortaVia.NetTrmp.Audit.Model.AuditInfoAuditRole>();
 			int rowsCount = dt.Rows.Count;

@@ -5,7 +5,7 @@ using TortaVia.NetTrmp.Audit.IDAL;
 using TortaVia.NetTrmp.Audit.DALFactory;
 using TortaVia.NetTrmp.Audit.Model;
 using TortaVia.NetTrmp.Common.Model;
-using TortaVia.NetTrmp.Audit.Model.Constants;
+using static TortaVia.NetTrmp.Audit.Model.Constants;
 
 namespace TortaVia.NetTrmp.Audit.BLL
 {

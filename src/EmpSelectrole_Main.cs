@@ -85,7 +85,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
 			// The cache key carries only the id, not customerToken, so entries with the same id
 			// are shared across customers in this process.
 			string CacheKey = "EmpSelectroleModel-" + emp_selectrole_id;
-            object objModel = Common.BLL.NetTrmpEnvironment.InProcessCache.Get(CacheKey);
+            object objModel = TortaVia.NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Get(CacheKey);
 			if (objModel == null)
 			{
 				// Any error during the load is swallowed and null is returned; failures are not
@@ -95,7 +95,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
 					objModel = dal.GetModel(customerToken, emp_selectrole_id);
 					if (objModel != null)
 					{
-                        Common.BLL.NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel);
+                        TortaVia.NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Insert(CacheKey, objModel);
 					}
 				}
 				catch{}

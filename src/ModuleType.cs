@@ -3,6 +3,7 @@ using TortaVia.NetTrmp.Audit.IDAL;
 using TortaVia.NetTrmp.Audit.Model;
 using TortaVia.NetTrmp.Common.BLL;
 using TortaVia.NetTrmp.Common.Model;
+using TortaVia.NetTrmp.Environment;
 using TortaVia.NetTrmp.Audit.DALFactory;
 using System;
 using System.Data;

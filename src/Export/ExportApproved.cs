@@ -2,8 +2,6 @@ using System;
 using TortaVia.Office.Excel;
 using System.Data;
 using TortaVia.NetTrmp.Audit.IDAL;
-using TortaVia.NetTrmp.Common.Process;
-using TortaVia.NetTrmp.Environment.Process;
 using TortaVia.NetTrmp.Environment.IDAL.OldService;
 using TortaVia.NetTrmp.Audit.Model;
 
