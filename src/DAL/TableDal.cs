@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using Npgsql;
 using TortaVia.NetTrmp.Common.Model;
 
 namespace TortaVia.NetTrmp.Audit.DAL
@@ -112,10 +113,18 @@ namespace TortaVia.NetTrmp.Audit.DAL
         /// <summary>增加一条数据</summary>
         public bool Add(string customerToken, T model)
         {
+            using (var connection = DbHelper.Open(customerToken))
+                return Insert(connection, customerToken, model) > 0;
+        }
+
+        /// <summary>在给定的连接（事务）中插入一条数据</summary>
+        protected int Insert(NpgsqlConnection connection, string customerToken, T model)
+        {
             var values = Values(customerToken, model);
             string sql = string.Format("insert into {0} ({1}) values ({2})", Table, string.Join(", ", values.Select(v => v.Key)),
                 string.Join(", ", values.Select((v, i) => "@p" + i)));
-            return DbHelper.Execute(customerToken, sql, values.Select(v => v.Value).ToArray()) > 0;
+            using (var command = DbHelper.Command(connection, sql, values.Select(v => v.Value).ToArray()))
+                return command.ExecuteNonQuery();
         }
 
         /// <summary>更新一条数据（按主键）</summary>

@@ -101,3 +101,13 @@ RETURNS TABLE (emp_id varchar) LANGUAGE sql STABLE AS $$
     SELECT e.emp_id FROM audit_step_info s JOIN emp_selectrole e ON s.isauto <> 0 AND e.proj_id = p_proj AND e.step_id = p_step AND e.del_sign = 0
      WHERE s.step_id = p_step AND (p_company = e.role_company_id OR p_company LIKE e.role_company_id || ':%')
 $$;
+
+-- Process rows with their project's columns (audit history).
+CREATE VIEW audit_history AS
+SELECT c.*, p.proj_name, p.type_id, p.company_id, p.add_date, p.year_info
+  FROM audit_proc c JOIN audit_proj p ON p.proj_id = c.proj_id;
+
+-- Consultations with their project's columns.
+CREATE VIEW audit_consult_join AS
+SELECT c.*, p.proj_name, p.type_id, p.company_id, p.audit_value, p.year_info
+  FROM audit_consult c JOIN audit_proj p ON p.proj_id = c.proj_id;
