@@ -117,9 +117,12 @@ namespace TortaVia.NetTrmp.Audit.DAL
                 return Insert(connection, customerToken, model) > 0;
         }
 
-        /// <summary>在给定的连接（事务）中插入一条数据</summary>
+        /// <summary>在给定的连接（事务）中插入一条数据；主键为 Guid.Empty 时先给模型一个新的主键</summary>
         protected int Insert(NpgsqlConnection connection, string customerToken, T model)
         {
+            PropertyInfo key = PropertyFor(typeof(T), Key);
+            if (key.PropertyType == typeof(Guid) && (Guid)key.GetValue(model) == Guid.Empty)
+                key.SetValue(model, Guid.NewGuid());
             var values = Values(customerToken, model);
             string sql = string.Format("insert into {0} ({1}) values ({2})", Table, string.Join(", ", values.Select(v => v.Key)),
                 string.Join(", ", values.Select((v, i) => "@p" + i)));
