@@ -34,8 +34,8 @@ namespace TortaVia.NetTrmp.Audit.Tests
             Assert.Equal("http://localhost/audit/preview", saved.UrlPreview);
             Assert.Equal(typeof(ResourceBll).FullName, saved.BllTypeFullName);
             Assert.NotNull(Approval.FileWith("messages/AuditProj/default", proj.ProjId.ToString()));
-            string reviewerMail = AuditProj.GetNowPeople(Token, saved).Rows.Cast<DataRow>().Single()["emp_id"] as string;
-            Assert.Equal(a.Reviewer1, reviewerMail);
+            string reviewer = AuditProj.GetNowPeople(Token, saved).Rows.Cast<DataRow>().Single()["emp_id"] as string;
+            Assert.Equal(a.Reviewer1, reviewer);
             Assert.NotNull(Approval.FileWith("mail", Common.BLL.People.GetModel(a.Reviewer1).Email));
 
             proj.ProjName = "改名";
