@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using Npgsql;
 using IAuditable = TortaVia.NetTrmp.Audit.BLL.IAuditable;
 using IAuditBase = TortaVia.NetTrmp.Audit.Model.IAuditBase;
-using TortaVia.NetTrmp.Environment;
+using TortaVia.NetTrmp.Audit.DAL;
 using static TortaVia.NetTrmp.Audit.Model.Constants;
 
 namespace TortaVia.NetTrmp.Audit.Example
@@ -41,14 +40,7 @@ namespace TortaVia.NetTrmp.Audit.Example
 
         private static object Sql(string sql, params object[] args)
         {
-            using (var connection = new NpgsqlConnection(NetTrmpEnvironment.GetConnectionString(Token)))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                for (int i = 0; i < args.Length; i++)
-                    command.Parameters.AddWithValue("p" + i, args[i]);
-                connection.Open();
-                return command.ExecuteScalar();
-            }
+            return DbHelper.Scalar(Token, sql, args);
         }
 
         private static void Show(string after, Guid contract)

@@ -1,8 +1,7 @@
 using System;
 using System.Data;
-using Npgsql;
 using TortaVia.NetTrmp.Audit.BLL;
-using TortaVia.NetTrmp.Environment;
+using TortaVia.NetTrmp.Audit.DAL;
 using M = TortaVia.NetTrmp.Audit.Model;
 
 namespace TortaVia.NetTrmp.Audit.Tests
@@ -22,17 +21,7 @@ namespace TortaVia.NetTrmp.Audit.Tests
         /// <summary>Runs SQL against the test database (the platform's tables and the tests' resource table).</summary>
         public static DataTable Sql(string sql, params object[] args)
         {
-            using (var connection = new NpgsqlConnection(NetTrmpEnvironment.GetConnectionString(Token)))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                for (int i = 0; i < args.Length; i++)
-                    command.Parameters.AddWithValue("p" + i, args[i] ?? DBNull.Value);
-                connection.Open();
-                var table = new DataTable();
-                using (var reader = command.ExecuteReader())
-                    table.Load(reader);
-                return table;
-            }
+            return DbHelper.Query(Token, sql, args);
         }
 
         public static string Company(string parent = null)
