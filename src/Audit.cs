@@ -153,8 +153,11 @@ namespace TortaVia.NetTrmp.Audit.BLL
                     if (autoAudit && CanAuditInNextStep(customerToken, curProj, nextStepId, modelProc.StepEmpId))
                     {
                         //如果是自动审核,并且当前是（下一步）用户是可以审核的
+                        // curProj moves to the next step, which starts with no agreements, as
+                        // SetProjAuditStep has just written.
                         curProj.StepId = nextStepId;
                         curProj.RoleId = AuditStepInfo.GetStepRoleID(customerToken, nextStepId);
+                        curProj.StepAgreeNo = 0;
                         // The process record is reused for the recursive call. ProcId is reset to
                         // default so that call logs a separate entry, and its role and step are
                         // set to the new step.

@@ -133,9 +133,11 @@ namespace TortaVia.NetTrmp.Audit.Tests
         [Fact]
         public void AutoAuditPassesOnThroughTheStepsTheSameEmployeeMayAudit()
         {
-            var a = new Approval();
+            var a = new Approval(repeat1: 2);
             Member(a.Role2, a.Reviewer1, a.Company);
+            Member(a.Role1, a.Reviewer2, a.Company);
             M.AuditProj proj = a.Submitted();
+            Assert.True(Act(proj, a.Reviewer2, StepResult.Pass));
             Assert.True(Act(proj, a.Reviewer1, StepResult.Pass, autoAudit: true));
             Assert.Equal(1, Approval.ResourceState(proj.ProjId));
 
@@ -282,6 +284,11 @@ namespace TortaVia.NetTrmp.Audit.Tests
             Assert.Single(AuditProc.GetAuditHistory(Token, a.Reviewer1, DateTime.MinValue, DateTime.MinValue, "", passed.ProjName, 1, null).Rows);
             Assert.Empty(AuditProc.GetAuditHistory(Token, a.Reviewer1, DateTime.Now.AddHours(1), DateTime.MinValue, "", "", 0, null).Rows);
             Assert.Equal(Approval.Year, AuditProc.GetMinYear(Token, a.Reviewer1));
+
+            M.AuditProj resubmitted = a.Project();
+            resubmitted.ProjId = vetoed.ProjId;
+            Assert.True(AuditBll.OnSubmit(Token, resubmitted, new Resource { Kind = "A" }, typeof(ResourceBll), out _));
+            Assert.Equal(vetoed.AddDate, AuditProc.GetAuditHistory(Token, a.Reviewer1, "", null).Rows[0]["add_date"]);
 
             M.AuditProc record = AuditProc.GetAuditResult(Token, passed.ProjId).Single();
             record.StepNote = "改";

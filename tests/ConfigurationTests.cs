@@ -165,7 +165,9 @@ namespace TortaVia.NetTrmp.Audit.Tests
             Assert.Equal(company, AuditEmpRole.GetCompanyID(Token, role.RoleId, emp1));
             Assert.True(AuditEmpRole.HasEmp(Token, role.RoleId, emp2, false));
             Assert.Single(AuditRoleInfo.GetAuditRole(Token, emp1).Rows);
-            Assert.Equal(2, AuditRoleInfo.GetAuditRoleData(Token, new[] { role.RoleName }, null).Select("emp_id like 'u%'").Length);
+            DataTable roleData = AuditRoleInfo.GetAuditRoleData(Token, new[] { role.RoleName }, null);
+            Assert.Equal(2, roleData.Select("emp_id like 'u%'").Length);
+            Assert.Equal("姓名" + emp2, roleData.Select("emp_id = '" + emp2 + "'").Single()["emp_name"]);
 
             var page = new PageInfo { PageIndex = 1, PageSize = 1 };
             DataTable friendly = AuditEmpRole.GetListOfFrindlyData(Token, role.RoleId, "", "姓名", company, "emp_id", "asc", page);

@@ -47,7 +47,7 @@ namespace TortaVia.NetTrmp.Audit.Tests
             AuditRoleInfo.DeleteList(Token, role + "|");
 
             AuditRoleImport import = Import(role);
-            Assert.True(import.Start(Sheet(Row(kept, other), Row(added, company))));
+            Assert.True(import.Start(Sheet(Row(kept, other), Row(added, company).Select(cell => " " + cell + " ").ToArray())));
             Assert.Equal(WorkStatus.Finished, import.Status);
             Assert.False(AuditRoleInfo.GetModel(Token, role).IsDeleted);
             Assert.Equal(other, AuditEmpRole.GetCompanyID(Token, role, kept));

@@ -31,11 +31,11 @@ namespace TortaVia.NetTrmp.Audit.DAL
             return DbHelper.Query(customerToken, sql, userName);
         }
 
-        /// <summary>有效角色的有效成员，按角色名（null 为全部）与用户（null 为全部）筛选</summary>
+        /// <summary>有效角色的有效成员及其姓名（emp_name），按角色名（null 为全部）与用户（null 为全部）筛选</summary>
         public DataTable GetAuditRoleData(string customerToken, string[] roleName, string userName)
         {
-            const string sql = "select r.role_id, r.role_name, e.emp_id, e.role_company_id from audit_role_info r"
-                + " join audit_emp_role e on e.role_id = r.role_id and e.del_sign = 0"
+            const string sql = "select r.role_id, r.role_name, e.emp_id, e.role_company_id, p.name as emp_name from audit_role_info r"
+                + " join audit_emp_role e on e.role_id = r.role_id and e.del_sign = 0 left join people p on p.username = e.emp_id"
                 + " where r.del_sign = 0 and (@p0::text[] is null or r.role_name = any(@p0)) and (@p1::text is null or e.emp_id = @p1) order by r.role_name, e.emp_id";
             return DbHelper.Query(customerToken, sql, roleName, userName);
         }

@@ -130,12 +130,12 @@ namespace TortaVia.NetTrmp.Audit.DAL
                 return command.ExecuteNonQuery();
         }
 
-        /// <summary>更新一条数据（按主键）</summary>
+        /// <summary>更新一条数据（按主键）；模型中为 DateTime.MinValue 的日期列保持原值</summary>
         public virtual bool Update(string customerToken, T model)
         {
             var values = Values(customerToken, model);
             object key = values.First(v => v.Key == Key).Value;
-            values.RemoveAll(v => v.Key == Key);
+            values.RemoveAll(v => v.Key == Key || DateTime.MinValue.Equals(v.Value));
             string sql = string.Format("update {0} set {1} where {2} = @p{3}", Table, string.Join(", ", values.Select((v, i) => v.Key + " = @p" + i)), Key, values.Count);
             return DbHelper.Execute(customerToken, sql, values.Select(v => v.Value).Concat(new[] { key }).ToArray()) > 0;
         }

@@ -178,9 +178,7 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
 
             foreach (DataRow row in DataInExcel.Rows)
             {
-                // Unlike CheckData, this value is not trimmed, so surrounding spaces reach the
-                // lookup and the stored EmpId.
-                string username = row.Field<string>(COLOMNS_IN_TEMPLATE[0]);
+                string username = row.Field<string>(COLOMNS_IN_TEMPLATE[0])?.Trim();
                 if (string.IsNullOrWhiteSpace(username)) { continue; }
                 People pp = TortaVia.NetTrmp.Common.BLL.People.GetModelByCache(username);
                 //找不到这个人，报错。
@@ -201,7 +199,7 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
                             DelSign = 0,
                             EmpId = (username),
                             EmpRoleId = Guid.NewGuid(),
-                            RoleCompanyId = row.Field<string>(COLOMNS_IN_TEMPLATE[2]),
+                            RoleCompanyId = row.Field<string>(COLOMNS_IN_TEMPLATE[2])?.Trim(),
                             RoleId = RoleID
                         });
                     }
@@ -214,7 +212,7 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
                         {
                             // Normalises EmpId to the casing stored on the person record.
                             r2.EmpId = pp.Username;
-                            r2.RoleCompanyId = row.Field<string>(COLOMNS_IN_TEMPLATE[2]);
+                            r2.RoleCompanyId = row.Field<string>(COLOMNS_IN_TEMPLATE[2])?.Trim();
                             r2.DelSign = 0;
 
                             r2.ModifyDate = DateTime.Now;
