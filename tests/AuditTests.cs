@@ -90,6 +90,7 @@ namespace TortaVia.NetTrmp.Audit.Tests
             Assert.True(Act(proj, a.Reviewer1, StepResult.Pass));
             Assert.Equal(a.Step2.StepId, AuditProj.GetModel(Token, proj.ProjId).StepId);
             Assert.False(ResourceBll.Completed.ContainsKey(proj.ProjId));
+            Assert.NotNull(Approval.FileWith("mail", Common.BLL.People.GetModel(a.Reviewer2).Email));
 
             Assert.True(Act(proj, a.Reviewer2, StepResult.Pass));
             Assert.Equal(Guid.Empty, AuditProj.GetModel(Token, proj.ProjId).StepId);

@@ -24,10 +24,10 @@ namespace TortaVia.NetTrmp.Audit.DAL
             return Lookup(customerToken, "proj_name", proj_id);
         }
 
-        /// <summary>现在可以审核该项目当前步骤的人（第一列 emp_id）</summary>
+        /// <summary>现在可以审核该项目当前步骤的人，按库中保存的步骤、角色和单位（第一列 emp_id）</summary>
         public DataTable GetNowPeople(string customerToken, AuditProj proj)
         {
-            return DbHelper.Query(customerToken, "select distinct emp_id from audit_now_people(@p0, @p1, @p2, @p3) order by emp_id", proj.ProjId, proj.StepId, proj.RoleId, proj.CompanyId);
+            return DbHelper.Query(customerToken, "select distinct n.emp_id from audit_proj p, audit_now_people(p.proj_id, p.step_id, p.role_id, p.company_id) n where p.proj_id = @p0 order by n.emp_id", proj.ProjId);
         }
 
         /// <summary>有效项目中该人被征询、还没有给出意见的</summary>
