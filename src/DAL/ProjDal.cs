@@ -47,7 +47,7 @@ namespace TortaVia.NetTrmp.Audit.DAL
         /// <summary>现在可以审核该项目的人的ID</summary>
         public string[] GetNextAuditPeopleList(string customerToken, Guid proj_id)
         {
-            return Strings(DbHelper.Query(customerToken, "select distinct n.emp_id from audit_proj p, audit_now_people(p.proj_id, p.step_id, p.role_id, p.company_id) n where p.proj_id = @p0", proj_id));
+            return Strings(GetNowPeople(customerToken, new AuditProj { ProjId = proj_id }));
         }
 
         /// <summary>在该项目上审核通过过的人的ID</summary>
