@@ -211,8 +211,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 SetProjAuditResult(customerToken, curProj, StepResult.Veto);
                 //审核完成后删除审核过程
                 AuditProj.Delete(customerToken, curProj.ProjId);
+                return true;
             }
-            return true;
+            return false;
         }
 
         #endregion
@@ -238,8 +239,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 SetProjAuditResult(customerToken, curProj, StepResult.Refuse);
                 // 删除审核过程
                 AuditProj.Delete(customerToken, curProj.ProjId);
+                return true;
             }
-            return true;
+            return false;
         }
 
         #endregion
@@ -542,8 +544,8 @@ namespace TortaVia.NetTrmp.Audit.BLL
 
             //修改项目为标记删除
             var modelResource = AuditProj.GetModel(customerToken, proj_id, false);
-            // GetModel may return null for an unknown id, and this line would then throw.
-            // Consultation records are already deleted before this point.
+            // An id that was never submitted has no project to cancel.
+            if (modelResource == null) return false;
             modelResource.ModifyDate = DateTime.Now;
             modelResource.DelSign = 1;
             // Cancelling is a soft delete: DelSign is set to 1 and AuditValue to -2, and the row
@@ -567,10 +569,11 @@ namespace TortaVia.NetTrmp.Audit.BLL
         public static void SendEMailSync(string customerToken, Model.AuditProj modelProj)
         {
             // A plain thread is started for each call and never joined. Exceptions in SendEMail
-            // happen on that thread and are not reported to the caller.
+            // are caught on that thread, where one left unhandled would end the whole process, and
+            // are not reported to the caller.
             new System.Threading.Thread(() =>
             {
-                SendEMail(customerToken, modelProj);
+                try { SendEMail(customerToken, modelProj); } catch { }
 
             }).Start();
         }
@@ -596,9 +599,8 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 {
                     giveEmail.Add(usr.Username);
                     var peopleMd = People.GetModel(usr.Username);
-                    // People.GetModel is assumed to return a record. Reviewers with no e-mail
-                    // address are skipped.
-                    if (string.IsNullOrEmpty(peopleMd.Email))
+                    // Reviewers with no people record or no e-mail address are skipped.
+                    if (peopleMd == null || string.IsNullOrEmpty(peopleMd.Email))
                     {
                         continue;
                     }
@@ -622,7 +624,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
                     {
                         subjectText = "新的项目《" + modelProj.ProjName + "》待审核,请查看。";
                         topicText = "您有新的项目《" + modelProj.ProjName + "》待审核，点击下列链接快速审核:>";
-                        urlText = "\"http://audit-server.example:8520/Common/Login/LoginNoPass.aspx?type=audit&username=" + peopleMd.Username + "\"";//快速审核页面
+                        // The link opens the project's preview page (EmailUrlSetting:AuditUrl), where the
+                        // reviewer signs in as usual; it carries no user name and logs nobody in.
+                        urlText = "\"" + modelProj.UrlPreview + "\"";//审核页面
 
                         bodyText = "";
                         bodyText += "您好:<br>";

@@ -53,7 +53,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         public static bool DeleteList(string customerToken, string flow_idlist)
         {
             int nIndex = flow_idlist.LastIndexOf('|');
-            if (nIndex == flow_idlist.Length - 1)
+            if (nIndex >= 0 && nIndex == flow_idlist.Length - 1)
                 flow_idlist = flow_idlist.Remove(flow_idlist.Length - 1, 1);
             string idList = flow_idlist.Replace("'", "").Replace("|", "','");
             idList = string.Format("'{0}'", idList);
@@ -194,7 +194,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         public static bool DeleteList(string customerToken, string flow_idlist, string del_emp_id)
         {
             int nIndex = flow_idlist.LastIndexOf('|');
-            if (nIndex == flow_idlist.Length - 1)
+            if (nIndex >= 0 && nIndex == flow_idlist.Length - 1)
                 flow_idlist = flow_idlist.Remove(flow_idlist.Length - 1, 1);
             string idList = flow_idlist.Replace("'", "").Replace("|", "','");
             idList = string.Format("'{0}'", idList);

@@ -7,6 +7,7 @@ using TortaVia.NetTrmp.Audit.Model;
 using TortaVia.NetTrmp.Common.Model;
 using TortaVia.NetTrmp.Common.BLL;
 using System.Text;
+using System.Net;
 using System.Reflection;
 
 namespace TortaVia.NetTrmp.Audit.BLL
@@ -490,6 +491,8 @@ namespace TortaVia.NetTrmp.Audit.BLL
         {
             nextemps = null;
             TortaVia.NetTrmp.Audit.Model.AuditProj model = GetModel(customerToken, proj_id, hasAll: true);
+            if (model == null)
+                return null;
             Guid nextStepId = BLL.AuditStepInfo.GetNextStepID(customerToken, model.FlowId, model.StepId);
             if (nextStepId == Guid.Empty)
                 return string.Empty;
@@ -567,7 +570,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
             foreach (var kv in emps)
             {
                 strHtml.AppendFormat("<a href='{0}?projid={1}&id={2}' target='_blank' title='查看人员详细' class='a_act emp_info'>{3}</a>",
-                    virtualPath, proj_id, kv.Key, kv.Value);
+                    WebUtility.HtmlEncode(virtualPath), proj_id, kv.Key, WebUtility.HtmlEncode(kv.Value));
             }
 
             strHtml.Append("审核");
@@ -609,7 +612,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
                         foreach (var kv in emps)
                         {
                             strHtml.AppendFormat("<a href='{0}?projid={1}&id={2}' target='_blank' title='查看人员详细' class='link emp_info'>{3}</a>",
-                                sComUserUrl, gProjID, kv.Key, kv.Value);
+                                WebUtility.HtmlEncode(sComUserUrl), gProjID, kv.Key, WebUtility.HtmlEncode(kv.Value));
                         }
 
                         strHtml.Append("审核");
@@ -668,7 +671,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
 
                         break;
                 default:
-                    sHtml = "<a href='javascript:void(0)' class='link checkAudit' title='点击查看审批意见' id='" + gProjID.ToString() +"'>"+ GetAuditStatusString(customerToken,gProjID,out emps,out isautoemp) + "</a>";
+                    sHtml = "<a href='javascript:void(0)' class='link checkAudit' title='点击查看审批意见' id='" + gProjID.ToString() +"'>"+ WebUtility.HtmlEncode(GetAuditStatusString(customerToken,gProjID,out emps,out isautoemp)) + "</a>";
                     break;
             }
             return sHtml;
@@ -714,7 +717,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
                         foreach (var kv in emps)
                         {
                             strHtml.AppendFormat("<a href='javascript:void(0)' title='查看人员详细' class='link emp_info'>{0}</a>",
-                                kv.Value);
+                                WebUtility.HtmlEncode(kv.Value));
                         }
 
                         strHtml.Append("审核");
@@ -756,7 +759,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
 
                     break;
                 default:
-                    strStatus = "<a href='javascript:void(0)' title='点击查看审批意见'>" + GetAuditStatusString(customerToken,projId,out emps,out isautoemp) + "</a>";
+                    strStatus = "<a href='javascript:void(0)' title='点击查看审批意见'>" + WebUtility.HtmlEncode(GetAuditStatusString(customerToken,projId,out emps,out isautoemp)) + "</a>";
                     break;
             }
             return strStatus;

@@ -174,7 +174,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         public static bool DeleteList(string customerToken, string role_idlist)
         {
             int isIndex3 = role_idlist.LastIndexOf('|');
-                   if (isIndex3 == role_idlist.Length - 1)
+                   if (isIndex3 >= 0 && isIndex3 == role_idlist.Length - 1)
                           role_idlist = role_idlist.Remove(role_idlist.Length - 1, 1);
  	            string roleidstr = role_idlist.Replace("'", "").Replace("|", "','");
                         roleidstr = string.Format("'{0}'", roleidstr);

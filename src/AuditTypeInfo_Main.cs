@@ -206,7 +206,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
             // The list is split on '|' (not ',' as the parameter note says). One trailing '|' is
             // dropped so no empty item is produced. Only the last one goes, so "a||" still leaves
             // an empty item.
-            if (last == type_idlist.Length-1)
+            if (last >= 0 && last == type_idlist.Length-1)
                 type_idlist = type_idlist.Remove(type_idlist.Length-1, 1);
             // Single quotes are removed, then each item is quoted. For example "a|b|" becomes
             // "a|b", then "'a','b'", ready for an IN list.

@@ -82,9 +82,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
         /// </summary>
         public static TortaVia.NetTrmp.Audit.Model.EmpSelectrole GetModelByCache(string customerToken, System.Guid emp_selectrole_id)
         {
-			// The cache key carries only the id, not customerToken, so entries with the same id
-			// are shared across customers in this process.
-			string CacheKey = "EmpSelectroleModel-" + emp_selectrole_id;
+			// The cache key carries customerToken as well as the id, so each customer's entries are
+			// cached apart.
+			string CacheKey = "EmpSelectroleModel-" + customerToken + "-" + emp_selectrole_id;
             object objModel = TortaVia.NetTrmp.Environment.NetTrmpEnvironment.InProcessCache.Get(CacheKey);
 			if (objModel == null)
 			{

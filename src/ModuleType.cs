@@ -68,9 +68,8 @@ namespace TortaVia.NetTrmp.Audit.BLL
         /// </summary>
         public static TortaVia.NetTrmp.Audit.Model.ModuleType GetModelByCache(string customerToken, System.Guid ID)
         {
-            // The key holds only the id, not customerToken, so one cached module is returned for
-            // every customer with that id.
-            string CacheKey = "ModuleTypeModel-" + ID;
+            // The key holds customerToken as well as the id, so each customer's module is cached apart.
+            string CacheKey = "ModuleTypeModel-" + customerToken + "-" + ID;
             // The "as" cast turns a cached value of another type into null, so it is reloaded
             // rather than throwing.
             TortaVia.NetTrmp.Audit.Model.ModuleType objModel = NetTrmpEnvironment.InProcessCache.Get(CacheKey) as TortaVia.NetTrmp.Audit.Model.ModuleType;

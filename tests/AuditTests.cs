@@ -36,7 +36,10 @@ namespace TortaVia.NetTrmp.Audit.Tests
             Assert.NotNull(Approval.FileWith("messages/AuditProj/default", proj.ProjId.ToString()));
             string reviewer = AuditProj.GetNowPeople(Token, saved).Rows.Cast<DataRow>().Single()["emp_id"] as string;
             Assert.Equal(a.Reviewer1, reviewer);
-            Assert.NotNull(Approval.FileWith("mail", Common.BLL.People.GetModel(a.Reviewer1).Email));
+            string mail = File.ReadAllText(Approval.FileWith("mail", Common.BLL.People.GetModel(a.Reviewer1).Email));
+            string body = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n"))));
+            Assert.Contains("<a href=\"http://localhost/audit/preview\"", body);
+            Assert.DoesNotContain(a.Reviewer1, body);
 
             proj.ProjName = "改名";
             Assert.True(AuditBll.OnSubmit(Token, proj, new Resource { Kind = "A" }, typeof(ResourceBll), out message), message);
@@ -83,6 +86,7 @@ namespace TortaVia.NetTrmp.Audit.Tests
         public void PassingMovesThroughTheStepsWithTheirAgreementsToTheEnd()
         {
             var a = new Approval(repeat1: 2);
+            Member(a.Role2, "a" + NewId("nobody"), a.Company);
             M.AuditProj proj = a.Submitted();
             Assert.True(Act(proj, a.Reviewer1, StepResult.Pass));
             Assert.Equal(a.Step1.StepId, AuditProj.GetModel(Token, proj.ProjId).StepId);
@@ -176,6 +180,7 @@ namespace TortaVia.NetTrmp.Audit.Tests
             var a = new Approval();
             M.AuditProj proj = a.Submitted();
             Assert.True(AuditBll.CanCancelSubmit(Token, proj.ProjId, true));
+            Assert.False(AuditBll.OnSubmitCancel(Token, Guid.NewGuid(), a.Submitter));
             Assert.True(AuditBll.OnSubmitCancel(Token, proj.ProjId, a.Submitter));
             M.AuditProj cancelled = AuditProj.GetModel(Token, proj.ProjId);
             Assert.Equal(1, cancelled.DelSign);
@@ -191,19 +196,22 @@ namespace TortaVia.NetTrmp.Audit.Tests
         {
             var a = new Approval();
             M.AuditProj proj = a.Submitted();
+            Sql("update people set name = @p0 where username = @p1", "<b>" + a.Reviewer1, a.Reviewer1);
             Dictionary<string, string> emps;
             bool auto;
-            Assert.Equal("待姓名" + a.Reviewer1 + "审核", AuditProj.GetAuditStatusString(Token, proj.ProjId, out emps, out auto));
-            Assert.Contains("title='查看人员详细' class='link emp_info'>姓名" + a.Reviewer1 + "</a>审核", AuditProj.SetAuditButtonStatus(Token, "4", proj.ProjId.ToString()));
-            Assert.Equal("待<a href='javascript:void(0)' title='查看人员详细' class='link emp_info'>姓名" + a.Reviewer1 + "</a>审核", AuditProj.SetAuditStatusStringWithoutHref(Token, 4, proj.ProjId));
+            Assert.Equal("待<b>" + a.Reviewer1 + "审核", AuditProj.GetAuditStatusString(Token, proj.ProjId, out emps, out auto));
+            Assert.Contains("title='查看人员详细' class='link emp_info'>&lt;b&gt;" + a.Reviewer1 + "</a>审核", AuditProj.SetAuditButtonStatus(Token, "4", proj.ProjId.ToString()));
+            Assert.Equal("待<a href='javascript:void(0)' title='查看人员详细' class='link emp_info'>&lt;b&gt;" + a.Reviewer1 + "</a>审核", AuditProj.SetAuditStatusStringWithoutHref(Token, 4, proj.ProjId));
             Assert.Equal("未提交", AuditProj.SetAuditButtonStatus(Token, 0, proj.ProjId));
-            Assert.StartsWith("待<a href='/x?projid=" + proj.ProjId, AuditProj.FormatAuditors(Token, proj.ProjId, emps, "/x"));
+            Assert.StartsWith("待<a href='/x&#39;?projid=" + proj.ProjId, AuditProj.FormatAuditors(Token, proj.ProjId, emps, "/x'"));
+            Assert.EndsWith("emp_info'>&lt;b&gt;" + a.Reviewer1 + "</a>审核", AuditProj.FormatAuditors(Token, proj.ProjId, emps, "/x"));
 
             Assert.Equal(a.Step2.StepId, AuditProj.GetProjNextStep(Token, proj.ProjId).StepId);
             Assert.Equal(AuditRoleInfo.GetRoleName(Token, a.Role2), AuditProj.GetProjNextStepRoleName(Token, proj.ProjId));
             Dictionary<string, string> next;
             AuditProj.GetProjNextStepRoleName(Token, proj.ProjId, out next);
             Assert.Equal(new[] { a.Reviewer2 }, next.Keys);
+            Assert.Null(AuditProj.GetProjNextStepRoleName(Token, Guid.NewGuid(), out next));
             string roleName;
             Assert.Equal(new[] { a.Reviewer2 }, AuditProj.GetStepRoleEmp(Token, a.Step2, proj, out roleName));
             DataTable view = AuditProj.GetAuditViewOfProj(Token, proj.ProjId);

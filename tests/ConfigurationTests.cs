@@ -225,6 +225,7 @@ namespace TortaVia.NetTrmp.Audit.Tests
             modules[0].ModuleName = name + "改";
             Assert.True(ModuleType.Update(Token, modules[0]));
             Assert.Equal(name + "改", ModuleType.GetModelByCache(Token, modules[0].ID).ModuleName);
+            Assert.Throws<ArgumentException>(() => ModuleType.GetModelByCache("other", modules[0].ID));
             Assert.Equal(2, ModuleType.Search<M.ModuleType>(Token, ModuleName: name, IsSearchAuditTypeID: true, AuditTypeID: auditType).Length);
             Assert.Single(ModuleType.Search<M.ModuleType>(Token, ModuleName: name, IsSearchAuditTypeID: true, AuditTypeID: null));
             Assert.Single(ModuleType.Search<M.ModuleType>(Token, ModuleName: name, ModuleCode: 2, RelationType: 2));

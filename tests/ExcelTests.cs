@@ -53,6 +53,11 @@ namespace TortaVia.NetTrmp.Audit.Tests
             Assert.Equal(other, AuditEmpRole.GetCompanyID(Token, role, kept));
             Assert.Equal(company, AuditEmpRole.GetCompanyID(Token, role, added));
             Assert.False(AuditEmpRole.HasEmp(Token, role, extra, false));
+
+            AuditRoleImport again = Import(role);
+            again.TheWayOfUpdateExistedData = again.m_delExtraData = false;
+            Assert.True(again.Start(Sheet(Row(extra, company))));
+            Assert.True(AuditEmpRole.HasEmp(Token, role, extra, false));
         }
 
         [Fact]

@@ -206,9 +206,10 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
                     else
                     {
                         // Removal happens whether or not updating is enabled, so a matched user is
-                        // never flagged as extra below.
+                        // never flagged as extra below. A deleted assignment is restored from the row,
+                        // as a new one would be added, whether or not updating is enabled.
                         emproleList.Remove(r2);
-                        if (TheWayOfUpdateExistedData)
+                        if (TheWayOfUpdateExistedData || r2.DelSign == 1)
                         {
                             // Normalises EmpId to the casing stored on the person record.
                             r2.EmpId = pp.Username;
