@@ -87,8 +87,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         internal static bool CanAuditInNextStep(string customerToken, Model.AuditProj model_2_audited, Guid next_step_id, string emp_id)
         {
             if (model_2_audited == null) return false;
-            var fkCompanyId = model_2_audited.CompanyId;
-            return AuditStepInfo.CanAuditInCurrentStep(customerToken, next_step_id, emp_id, fkCompanyId);
+            return AuditStepInfo.CanAuditInCurrentStep(customerToken, next_step_id, emp_id, model_2_audited.CompanyId);
         }
         #endregion
 
@@ -129,10 +128,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 if (nextStepId == Guid.Empty)//是否为最后一个环节
                 {
                     //更新审核资源表为审核通过
-                    curProj.AuditValue = 1;
+                    curProj.AuditValue = (int)StepResult.Pass;
                     // The source record is marked Pass before the project step is cleared.
-                    // SetProjAuditResult overwrites AuditValue with the result, so the 1 set above
-                    // does not survive.
+                    // SetProjAuditResult sets AuditValue to the result itself.
                     bRet = bRet && SetProjAuditResult(customerToken, curProj, StepResult.Pass);
                     //更新项目为审核完成
                     bRet = bRet && AuditProj.SetProjAuditStep(customerToken, curProj.ProjId, nextStepId, 0);
@@ -207,7 +205,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 //更新项目审核进度
                 AuditProj.SetProjAuditStep(customerToken, curProj.ProjId, firststepId, 0);
                 //更新审核资源表审核状态
-                curProj.AuditValue = 3;
+                curProj.AuditValue = (int)StepResult.Veto;
                 SetProjAuditResult(customerToken, curProj, StepResult.Veto);
                 //审核完成后删除审核过程
                 AuditProj.Delete(customerToken, curProj.ProjId);
@@ -235,7 +233,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 // 更新项目审核进度
                 AuditProj.SetProjAuditStep(customerToken, curProj.ProjId, Guid.Empty, 0);
                 // 更新资源表审核状态
-                curProj.AuditValue = 6;
+                curProj.AuditValue = (int)StepResult.Refuse;
                 SetProjAuditResult(customerToken, curProj, StepResult.Refuse);
                 // 删除审核过程
                 AuditProj.Delete(customerToken, curProj.ProjId);
@@ -278,19 +276,19 @@ namespace TortaVia.NetTrmp.Audit.BLL
             var modelProc = new Model.AuditProc { ProcId = Guid.NewGuid(), ProjId = modelProj.ProjId, StepId = modelProj.StepId, StepCompanyId = emp_company, StepEmpId = emp_id, RoleId = modelProj.RoleId, StepNum = modelProj.StepNum, StepNote = step_note, StepResult = (int)step_result, StepTime = DateTime.Now };
 
             //未发会签或已发会签没有回复情况下审核，更新会签记录
-            if (bRet && modelProj.AuditValue == (int)StepResult.Consult)
+            if (modelProj.AuditValue == (int)StepResult.Consult)
             {
                 SetProjAuditResult(customerToken, modelProj, StepResult.Unknown);
             }
             switch (step_result)
             {
-                case (StepResult.Pass):
+                case StepResult.Pass:
                     bRet = AgreeWhenAudit(customerToken, autoAudit, modelProj, modelProc, auditable);
                     break;
-                case (StepResult.Veto):
+                case StepResult.Veto:
                     bRet = VetoWhenAudit(customerToken, modelProj, modelProc);
                     break;
-                case (StepResult.Refuse):
+                case StepResult.Refuse:
                     bRet = RefuseWhenAudit(customerToken, modelProj, modelProc);
                     break;
                 // Any other result does nothing here, but the project is still published below and
@@ -477,11 +475,10 @@ namespace TortaVia.NetTrmp.Audit.BLL
             /**************说明**************
                 提交的过程比较重要，如果这儿的截断不正确的话，将导致审核动作时无法正确调用BLL类的审核完成方法
              */
-            modelProj.AuditValue = 4;//4	待审核（审核类型）
+            modelProj.AuditValue = (int)StepResult.Unknown;//待审核（审核类型）
             modelProj.DelSign = 0;
             //4、插入或者更新到审核资源表
-            var r = AuditProj.Exists(customerToken, modelProj.ProjId);
-            if (r)
+            if (AuditProj.Exists(customerToken, modelProj.ProjId))
             {
                 modelProj.ModifyDate = DateTime.Now;
                 if (AuditProj.Update(customerToken, modelProj))
@@ -550,7 +547,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
             modelResource.DelSign = 1;
             // Cancelling is a soft delete: DelSign is set to 1 and AuditValue to -2, and the row
             // is kept.
-            modelResource.AuditValue = -2;
+            modelResource.AuditValue = (int)AuditStatus.Canceled;
 
             //删除项目消息
             AuditProjectChangePublish.MessagePublish(modelResource);
@@ -637,15 +634,14 @@ namespace TortaVia.NetTrmp.Audit.BLL
                     }
 
                     //当前是否计划内初审：“设计方案编制审核”“概预算编制审核”“规范性文件评审初审” 不用发送提醒邮件
-                    if (!(modelProj.AuditName.IndexOf("计划内") >= 0))
+                    if (modelProj.AuditName.IndexOf("计划内") < 0)
                     {
-                        var state_Mode = Common.BLL.Email.SendEmail.SendEmailResult(peopleMd.Email, subjectText, bodyText, false);
+                        Common.BLL.Email.SendEmail.SendEmailResult(peopleMd.Email, subjectText, bodyText, false);
                     }
                 }
             }
             // Always returns true, whatever happened with sending.
-            var bRet = true;
-            return bRet;
+            return true;
         }
         #endregion
 

@@ -178,9 +178,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
 		{
 			// Ids are separated by '|'. One trailing '|' is dropped so the last quoted id is not
 			// empty.
-			int ls_idlist = action_idlist.LastIndexOf('|');
+			int lastIndex = action_idlist.LastIndexOf('|');
 			//如果以|结尾，则去掉
-			if (ls_idlist >= 0 && ls_idlist == action_idlist.Length - 1) action_idlist = action_idlist.Remove(action_idlist.Length - 1, 1);
+			if (lastIndex >= 0 && lastIndex == action_idlist.Length - 1) action_idlist = action_idlist.Remove(action_idlist.Length - 1, 1);
 			// Single quotes are removed, then each '|' becomes "','". For example, "a|b|" turns
 			// into 'a','b' for use in an IN list.
 			string idlist = action_idlist.Replace("'", "").Replace("|", "','");

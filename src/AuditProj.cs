@@ -344,10 +344,9 @@ namespace TortaVia.NetTrmp.Audit.BLL
         public static DataTable GetNowPeople(string customerToken,TortaVia.NetTrmp.Audit.Model.AuditProj proj)
         {
             DataTable dt = dal.GetNowPeople(customerToken, proj);
-            DataColumn dc = new DataColumn();
-            dc = dt.Columns.Add("Name",Type.GetType("System.String"));
-            dc = dt.Columns.Add("Company",Type.GetType("System.String"));
-            dc = dt.Columns.Add("Telephone",Type.GetType("System.String"));
+            dt.Columns.Add("Name",Type.GetType("System.String"));
+            dt.Columns.Add("Company",Type.GetType("System.String"));
+            dt.Columns.Add("Telephone",Type.GetType("System.String"));
 
             foreach (DataRow dr in dt.Rows)
             {

@@ -173,11 +173,11 @@ namespace TortaVia.NetTrmp.Audit.BLL
         //根据roleId删除指定角色
         public static bool DeleteList(string customerToken, string role_idlist)
         {
-            int isIndex3 = role_idlist.LastIndexOf('|');
-                   if (isIndex3 >= 0 && isIndex3 == role_idlist.Length - 1)
-                          role_idlist = role_idlist.Remove(role_idlist.Length - 1, 1);
- 	            string roleidstr = role_idlist.Replace("'", "").Replace("|", "','");
-                        roleidstr = string.Format("'{0}'", roleidstr);
+            int lastIndex = role_idlist.LastIndexOf('|');
+            if (lastIndex >= 0 && lastIndex == role_idlist.Length - 1)
+                role_idlist = role_idlist.Remove(role_idlist.Length - 1, 1);
+            string roleidstr = role_idlist.Replace("'", "").Replace("|", "','");
+            roleidstr = string.Format("'{0}'", roleidstr);
 
             return dal.DeleteList(customerToken, roleidstr);
         }

@@ -68,7 +68,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
                 // the withdraw label; an unparsable or other result falls through to the generic
                 // label.
                 if (Enum.TryParse<TortaVia.NetTrmp.Audit.Model.Constants.StepResult>(sStepResult, out stepResult)
-                        && (int)stepResult == (int)TortaVia.NetTrmp.Audit.Model.Constants.StepResult.Rearward)//“退回”状态
+                        && stepResult == TortaVia.NetTrmp.Audit.Model.Constants.StepResult.Rearward)//“退回”状态
                 {
                     stepName = "撤销操作";//“撤销操作”类型，step_id=00000-0000-000000000000
                 }
@@ -124,7 +124,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         {
             errormsg = "";
             TortaVia.NetTrmp.Audit.Model.AuditProj modelProj = AuditProj.GetModel(customerToken, proj_id, false);
-            if ((object)modelProj == null)
+            if (modelProj == null)
             {
                 errormsg = "没有找到审核信息，请确认是否已经提交审核！";
                 return 3;

@@ -280,7 +280,7 @@ namespace TortaVia.NetTrmp.Audit.BLL
         {
             DataTable dt = dal.GetList(customerToken, typeName, year, pageInfo);
             // CreatorName is added after loading, so it exists only on tables from this overload.
-            DataColumn creatorName = dt.Columns.Add("CreatorName", System.Type.GetType("System.String"));
+            dt.Columns.Add("CreatorName", System.Type.GetType("System.String"));
             foreach (DataRow item in dt.Rows)
             {
                 // GetModel is called twice per row. An unknown add_emp_id gives an empty name

@@ -90,10 +90,9 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
                 ShowError(-2, "Excel表中没有任何数据！");
                 return false;
             }
-            DataRow[] rows = null;
             // Blank user names are reported here but still go through the per-row loop, and they
             // are skipped later when saving.
-            rows = DataInExcel.Select(string.Format("{0} is null or {0}=''",COLOMNS_IN_TEMPLATE[0]));
+            DataRow[] rows = DataInExcel.Select(string.Format("{0} is null or {0}=''",COLOMNS_IN_TEMPLATE[0]));
             if (rows.Length != 0)
             {
                 ShowError(-2, string.Format("{0}列有空值", COLOMNS_IN_TEMPLATE[0]));
@@ -189,7 +188,7 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
                 else
                 {
                     // Matching here ignores case, while CheckData compared names case-sensitively.
-                    TortaVia.NetTrmp.Audit.Model.AuditEmpRole r2 = emproleList.Find(new Predicate<TortaVia.NetTrmp.Audit.Model.AuditEmpRole>((TortaVia.NetTrmp.Audit.Model.AuditEmpRole r) => { return r.EmpId.Equals(username, StringComparison.OrdinalIgnoreCase); }));
+                    TortaVia.NetTrmp.Audit.Model.AuditEmpRole r2 = emproleList.Find(r => r.EmpId.Equals(username, StringComparison.OrdinalIgnoreCase));
                     if (r2 == null)
                     {
                         AuditEmpRole.Add(customerToken,new TortaVia.NetTrmp.Audit.Model.AuditEmpRole()
@@ -197,7 +196,7 @@ namespace TortaVia.NetTrmp.Audit.BLL.Import
                             AddDate = DateTime.Now,
                             AddEmpId = Operation,
                             DelSign = 0,
-                            EmpId = (username),
+                            EmpId = username,
                             EmpRoleId = Guid.NewGuid(),
                             RoleCompanyId = row.Field<string>(COLOMNS_IN_TEMPLATE[2])?.Trim(),
                             RoleId = RoleID
