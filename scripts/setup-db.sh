@@ -5,7 +5,8 @@ set -euo pipefail
 db=${1:?database name}
 root=$(cd "$(dirname "$0")/.." && pwd)
 command -v pg_ctlcluster >/dev/null || { apt-get update -q && apt-get install -y -q postgresql; }
-pg_lsclusters -h | grep -q ' online ' || pg_ctlcluster 15 main start
+# A server stopped by a kill can leave its socket lock behind, naming a process id that is in use again.
+pg_isready -q || { rm -f /var/run/postgresql/.s.PGSQL.5432.lock; pg_ctlcluster 15 main start; }
 psql_as_postgres() { su postgres -c "psql -q -v ON_ERROR_STOP=1 $*"; }
 psql_as_postgres "-c \"ALTER ROLE postgres PASSWORD 'postgres'\""
 psql_as_postgres "-c 'DROP DATABASE IF EXISTS $db'"
